@@ -19,7 +19,8 @@ public enum StairType
     Decremental,
     Empty,
     Spike,
-    Cracked
+    Cracked,
+    Crystal
 }
 
 /// <summary>
