@@ -10,6 +10,11 @@ public class InitializeSdks : MonoBehaviour {
 
     public int isIni;
 
+    void Awake()
+    {
+        InitSDK();
+    }
+
     public void InitSDK()
     {
         isIni = PlayerPrefs.GetInt("InitSdk",0);

@@ -35,7 +35,7 @@ namespace UnityEngine
             public double wakeAt;
         }
 
-        // Drops the old scene, runs the builder, then wakes every active object.
+        // Drops the old scene, runs the builder, then wakes and starts every active object.
         public static void Load(int index)
         {
             foreach (GameObject root in roots)
@@ -49,6 +49,7 @@ namespace UnityEngine
             loading = false;
             foreach (GameObject root in roots.ToArray())
                 Wake(root);
+            StartAll();
         }
 
         // Takes a built object out of the live scene, as a prefab asset.
@@ -66,14 +67,7 @@ namespace UnityEngine
         {
             frame++;
             time += Time.deltaTime;
-            foreach (MonoBehaviour b in Live<MonoBehaviour>())
-            {
-                if (!b.started && Runs(b))
-                {
-                    b.started = true;
-                    Call(b, "Start");
-                }
-            }
+            StartAll();
             Send("FixedUpdate");
             Triggers();
             Send("Update");
@@ -90,6 +84,18 @@ namespace UnityEngine
                 int index = pendingScene;
                 pendingScene = -1;
                 Load(index);
+            }
+        }
+
+        static void StartAll()
+        {
+            foreach (MonoBehaviour b in Live<MonoBehaviour>())
+            {
+                if (!b.started && Runs(b))
+                {
+                    b.started = true;
+                    Call(b, "Start");
+                }
             }
         }
 
