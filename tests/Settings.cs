@@ -1,4 +1,0 @@
-using Xunit;
-
-// The engine stand-in keeps static state, so tests run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
