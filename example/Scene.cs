@@ -133,16 +133,14 @@ public static class Scene
         lm.goLf = Label("LevelFailed", over);
         lm.num = Label("Score", over);
         lm.goTs = Label("Target", over);
-        lm.retryButton = Make("RetryButton", over.transform).AddComponent<Button>();
-        lm.retryButton.image = Picture("RetryImage", over);
+        lm.retryButton = Press("RetryButton", over);
         lm.wsPanel = wrong;
         lm.wsNum = Label("Score", wrong);
         lm.wsTs = Label("Target", wrong);
         lm.sndSet = Picture("SoundImage", settings);
         lm.vibSet = Picture("VibrationImage", settings);
         lm.rateBImg = Picture("RateImage", settings);
-        lm.spDoneButton = Make("DoneButton", settings.transform).AddComponent<Button>();
-        lm.spDoneButton.image = Picture("DoneImage", settings);
+        lm.spDoneButton = Press("DoneButton", settings);
         lm.feedPanel = feed;
         lm.dontShow = Make("DontShowAgain", feed.transform).AddComponent<Toggle>();
 
@@ -233,6 +231,15 @@ public static class Scene
     static Image Picture(string name, GameObject parent)
     {
         return Make(name, parent.transform).AddComponent<Image>();
+    }
+
+    // A button with its image on the same object, as Unity's UI makes one.
+    static Button Press(string name, GameObject parent)
+    {
+        Image image = Picture(name, parent);
+        Button button = image.gameObject.AddComponent<Button>();
+        button.image = image;
+        return button;
     }
 
     static AudioClip Clip(string name)

@@ -7,7 +7,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -133,12 +132,8 @@ namespace UnityEngine
                 Wake(child.gameObject);
         }
 
-        internal static IEnumerable<Component> LiveComponents()
-        {
-            return Live<Component>();
-        }
-
-        static List<T> Live<T>()
+        // The components of type T on the active objects of the live scene.
+        internal static List<T> Live<T>()
         {
             List<T> found = new List<T>();
             foreach (GameObject root in roots.ToArray())

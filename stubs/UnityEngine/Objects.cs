@@ -36,7 +36,7 @@ namespace UnityEngine
         // Only active objects of the live scene are found, as in Unity.
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Engine.LiveComponents().OfType<T>().FirstOrDefault();
+            return Engine.Live<T>().FirstOrDefault();
         }
 
         static GameObject Copy(GameObject original)
