@@ -35,7 +35,7 @@ public class CameraController : MonoBehaviour
 
             targetPos += followOffset;
 
-            transform.position = Vector3.SmoothDamp(transform.position, targetPos, ref velocity, smoothTime * Time.deltaTime);
+            transform.position = Vector3.SmoothDamp(transform.position, targetPos, ref velocity, smoothTime);
         }
     }
 }

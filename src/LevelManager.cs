@@ -319,12 +319,12 @@ public class LevelManager : MonoBehaviour
 
         for (int i = 0; i < totalBlocksCount; i++)
         {
-            stairInstances.Add(new StairGroup());
             float currFactor = i / (totalBlocksCount - 1f);
             if (currentSegmentIndex >= segments.Count)
             {
                 break;
             }
+            stairInstances.Add(new StairGroup());
 
             int minNeg = segments[currentSegmentIndex].minNegative;
             int maxNeg = segments[currentSegmentIndex].maxNegative;
