@@ -183,13 +183,13 @@ public class LevelManager : MonoBehaviour
         }
 
         //setting current level up
-        if (PlayerPrefs.HasKey("gamedata.progression.current_level"))
+        if (PlayerPrefs.HasKey(PrefsKeys.current_level))
         {
-            currentLevel = PlayerPrefs.GetInt("gamedata.progression.current_level");
+            currentLevel = PlayerPrefs.GetInt(PrefsKeys.current_level);
         }
         else
         {
-            PlayerPrefs.SetInt("gamedata.progression.current_level", 1);
+            PlayerPrefs.SetInt(PrefsKeys.current_level, 1);
             currentLevel = 1;
             PlayerPrefs.Save();
         }
@@ -656,7 +656,7 @@ public class LevelManager : MonoBehaviour
                 confettiSource.PlayOneShot(confetti);
             }
             confettiPart.SetActive(true);
-            PlayerPrefs.SetInt("gamedata.progression.current_level", currentLevel+1);
+            PlayerPrefs.SetInt(PrefsKeys.current_level, currentLevel+1);
             PlayerPrefs.Save();
             StartCoroutine(Passed());
 
