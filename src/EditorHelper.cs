@@ -7,8 +7,7 @@ public class EditorHelper{
 	
 		System.Type T = System.Type.GetType("UnityEditor.GameView,UnityEditor");
 		System.Reflection.MethodInfo GetSizeOfMainGameView = T.GetMethod("GetSizeOfMainGameView", BindingFlags.NonPublic | BindingFlags.Static);
-		System.Object Res                                  = GetSizeOfMainGameView.Invoke(null,null);
-		return (Vector2)Res;
+		return (Vector2)GetSizeOfMainGameView.Invoke(null,null);
 	
 	}
 

@@ -401,7 +401,7 @@ public class LevelManager : MonoBehaviour
         {
             while (targetScore > maxPayout) { targetScore -= 10; }
         }
-        levelSlider.maxValue = (float)targetScore;
+        levelSlider.maxValue = targetScore;
         targetScoreText.text = "Target Score: " + targetScore.ToString();
         tssText.text = "Target Score: " + targetScore.ToString();
     }
