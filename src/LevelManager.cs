@@ -367,13 +367,13 @@ public class LevelManager : MonoBehaviour
             int[] spike = new int[spikeCount];
             int[] crack = new int[crackCount];
 
-            List<int> secondIndices = new List<int>() { 0, 1, 2, 3 };
-            FillRandomPositions(neg, secondIndices);
-            FillRandomPositions(pos, secondIndices);
-            FillRandomPositions(neutral, secondIndices);
-            if(emptyCount > 0) FillRandomPositions(empty, secondIndices);
-            if(spikeCount > 0) FillRandomPositions(spike, secondIndices);
-            if (crackCount > 0) FillRandomPositions(crack, secondIndices);
+            List<int> positionIndices = new List<int>() { 0, 1, 2, 3 };
+            FillRandomPositions(neg, positionIndices);
+            FillRandomPositions(pos, positionIndices);
+            FillRandomPositions(neutral, positionIndices);
+            if(emptyCount > 0) FillRandomPositions(empty, positionIndices);
+            if(spikeCount > 0) FillRandomPositions(spike, positionIndices);
+            if (crackCount > 0) FillRandomPositions(crack, positionIndices);
 
 
             InstantitateBlocks(neg, StairType.Decremental, new Vector3(0, yPos, zPos), i, currentColors.decrementalColor);
