@@ -106,7 +106,8 @@ public class JobTests : SceneTest
         Assert.Equal(lm.currentColorTheme.decrementalColor, ahead.meshRenderer.material.color);
     }
 
-    // Level 10 with one hazard kind left; its first stair is moved into the path.
+    // Level 10 with one hazard kind left; its first stair is moved into the path. The wait outlasts
+    // the level, as the first may lie in the last rows.
     static StairObject StepOn(StairType kind)
     {
         PlayerPrefs.SetInt(PrefsKeys.current_level, 10);
@@ -118,7 +119,7 @@ public class JobTests : SceneTest
         });
         StairObject stair = Stairs(lm).Where(s => s.stairType == kind).OrderBy(s => Row(lm, s)).First();
         IntoPath(lm, stair);
-        Do("play", "wait 4");
+        Do("play", "wait 5");
         Assert.True(lm.wsPanel.activeSelf);
         Assert.Equal(lm.targetScoreText.text, lm.wsTs.text);
         Assert.False(lm.cameraController.enableFollow);
