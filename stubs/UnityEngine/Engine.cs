@@ -196,7 +196,7 @@ namespace UnityEngine
         // OnTriggerEnter reaches both objects when a body's collider begins to overlap another.
         static void Triggers()
         {
-            List<Collider> colliders = Live<Collider>().Where(c => c.gameObject.activeInHierarchy).ToList();
+            List<Collider> colliders = Live<Collider>();
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             List<(Collider, Collider)> enters = new List<(Collider, Collider)>();
             foreach (Collider body in colliders.Where(c => c.GetComponent<Rigidbody>() != null))
